@@ -360,6 +360,8 @@ public class ButtonManager : MonoBehaviour {
 	///Ending  & Pause 界面
 	/// </summary>
 	void RetryOnClick(){
+		// Retrying from pause would otherwise keep timeScale at 0 and hold the change under the cover.
+		Time.timeScale = 1;
 		SceneManager.Instance.ChangeTo(SceneManager.SceneName.Main);
 	}
 	/// <summary>
