@@ -101,6 +101,10 @@ public class GameManager : MonoBehaviour {
 		GameEventManager.NextCircle -= NextCircle;
 		GameEventManager.HitCircle -= HitCircle;
 		// 开空数据库清空记录，防止重新开始后数据量几何递增
+		// Retry from Pause reopens Main within one frame, so the run's circles are removed here too.
+		foreach(GameObject circle in circles_L1) Destroy(circle);
+		foreach(GameObject circle in circles_L2) Destroy(circle);
+		foreach(GameObject circle in circles_L3) Destroy(circle);
 		circles_L1.Clear();
 		circles_L2.Clear();
 		circles_L3.Clear();

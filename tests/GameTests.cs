@@ -269,6 +269,9 @@ public class GameTests : IDisposable {
 		Assert.False(Player.Screen("Pause").activeSelf);
 		Assert.True(Player.Screen("Main").activeSelf);
 		Assert.InRange(GameManager.score, 1.0f, 1.2f);
+		// No circle of the paused run stays on the new board.
+		int listed = GameManager.circles_L1.Count + GameManager.circles_L2.Count + GameManager.circles_L3.Count;
+		Assert.Equal(listed, Engine.objects.FindAll(obj => obj.GetComponent<Circles>() != null).Count);
 	}
 
 	[Fact]
