@@ -83,7 +83,7 @@ public class GameManager : MonoBehaviour {
 			circles_N = 60;
 			break;
 		}
-		Circels_A1();
+		Circles_A1();
 		Circles_A2();
 		Circles_A3();
 	}
@@ -268,7 +268,7 @@ public class GameManager : MonoBehaviour {
 	}
 
 	// 对第一组排列容器对象 L1 生成预制件实体
-	void Circels_A1(){
+	void Circles_A1(){
 		// 容器开关
 		ListID = 1;
 		// 获取首组总个数
