@@ -32,9 +32,8 @@ public class SceneManager : MonoBehaviour {
 		Instance = this;
 		if(!PlayerPrefs.HasKey("FirstEnter"))
 		{
-			// Index 2 is Help. The FirstEnter key is written here, so Help opens only on the first
-			// launch.
-			gameObjs[2].SetActive(true);
+			// The FirstEnter key is written here, so Help opens only on the first launch.
+			gameObjs[(int)SceneName.Help].SetActive(true);
 			PlayerPrefs.SetInt("FirstEnter",1);
 		}
 	}
@@ -44,8 +43,8 @@ public class SceneManager : MonoBehaviour {
 			
 			EasySDK.CallExit();
 		}
-			// ismain mirrors whether Main (index 3) is active.
-			if (gameObjs [3].activeSelf == true)
+			// ismain mirrors whether Main is active.
+			if (gameObjs [(int)SceneName.Main].activeSelf == true)
 				ismain = true;
 			else
 				ismain = false;
