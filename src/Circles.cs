@@ -6,11 +6,11 @@ using UnityEngine;
 /// </summary>
 public class Circles : MonoBehaviour {
 
-	private tk2dSprite circles;
+	private tk2dSprite sprite;
 	public static int Order;
 	
 	void Awake () {
-		circles = gameObject.GetComponent<tk2dSprite>();
+		sprite = gameObject.GetComponent<tk2dSprite>();
 	}
 
 	void OnEnable(){
@@ -19,7 +19,7 @@ public class Circles : MonoBehaviour {
 		// start and on each column change.
 		Order ++;
 		// 此造型的ID
-		circles.spriteId = GameManager.circlesID;
+		sprite.spriteId = GameManager.circlesID;
 		// 此造型的层数   
 		transform.renderer.sortingOrder = Order;
 		// 父物体指定为所有圆圈的物体
@@ -54,7 +54,7 @@ public class Circles : MonoBehaviour {
 		Circles_P();
 		Disappear();
 		// Sprite 9 is the defeat circle, which keeps sliding to the first column's base position.
-		if (circles.spriteId == 9) {
+		if (sprite.spriteId == 9) {
 			iTween.MoveTo(gameObject, iTween.Hash("position",new Vector3(0,-1.8f,0),"speed",5,"easetype",iTween.EaseType.linear));
 		}
 		if(!SceneManager.ismain){
@@ -83,7 +83,7 @@ public class Circles : MonoBehaviour {
 	void Disappear(){
 		// Knocked circles fly left and are removed once past x = -4.5; the defeat circle is exempt
 		// since it starts at -6.
-		if(transform.position.x < -4.5f && circles.spriteId != 9){
+		if(transform.position.x < -4.5f && sprite.spriteId != 9){
 			rigidbody.velocity = Vector3.zero;
 			Destroy(gameObject);
 		}
