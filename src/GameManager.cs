@@ -16,7 +16,7 @@ public class GameManager : MonoBehaviour {
 
 	public GameObject circles;
 	public static int circlesID;
-	private int circles_n;
+	private int column_height;
 	private int circles_N;
 	public static int ListID;
 
@@ -256,13 +256,13 @@ public class GameManager : MonoBehaviour {
 	void Circles_num(){
 		switch(ButtonManager.Chose_level){
 		case 1:
-			circles_n = Random.Range(2,7);
+			column_height = Random.Range(2,7);
 			break;
 		case 2:
-			circles_n = Random.Range(7,19);
+			column_height = Random.Range(7,19);
 			break;
 		case 3:
-			circles_n = Random.Range(1,4);
+			column_height = Random.Range(1,4);
 			break;
 		}
 	}
@@ -274,9 +274,9 @@ public class GameManager : MonoBehaviour {
 		// 获取首组总个数
 		Circles_num();
 		// 实体生成
-		for(int i = 0 ;i < circles_n ;i++){
+		for(int i = 0 ;i < column_height ;i++){
 			// 判断是否是此组的最后一个
-			if(i == circles_n-1){
+			if(i == column_height-1){
 				// 最后一个点为正方形的操作
 				circlesID += 1;
 			}
@@ -290,9 +290,9 @@ public class GameManager : MonoBehaviour {
 	void Circles_A2(){
 		ListID = 2;
 		Circles_num();
-		for(int i = 0 ;i < circles_n ;i++){
+		for(int i = 0 ;i < column_height ;i++){
 			// 判断是否是此组的最后一个
-			if(i == circles_n-1){
+			if(i == column_height-1){
 				circlesID += 1;
 			}
 			Instantiate(circles, new Vector3(2.8f,-1.8f + i * 0.6f,0),Quaternion.identity);
@@ -302,9 +302,9 @@ public class GameManager : MonoBehaviour {
 	void Circles_A3(){
 		ListID = 3;
 		Circles_num();
-		for(int i = 0 ;i < circles_n ;i++){
+		for(int i = 0 ;i < column_height ;i++){
 			// 判断是否是此组的最后一个
-			if(i == circles_n-1){
+			if(i == column_height-1){
 				circlesID += 1;
 			}
 			Instantiate(circles, new Vector3(5.6f,-1.8f + i * 0.6f,0),Quaternion.identity);
@@ -471,7 +471,7 @@ public class GameManager : MonoBehaviour {
 	/// </summary>
 	IEnumerator Count(){
 		count.spriteId = 7;
-		count.transform.localScale = new Vector3(0,0,0);
+		count.transform.localScale = Vector3.zero;
 		yield return new WaitForSeconds(1);
 		count.gameObject.SetActive(true);
 		iTween.ScaleTo(count.gameObject,new Vector3(1,1,1),0.4f);
@@ -481,7 +481,7 @@ public class GameManager : MonoBehaviour {
 		iTween.FadeTo(count.gameObject,0,0.3f);
 		yield return new WaitForSeconds(0.4f);
 		count.spriteId = 8;
-		count.transform.localScale = new Vector3(0,0,0);
+		count.transform.localScale = Vector3.zero;
 		count.gameObject.SetActive(true);
 		iTween.ScaleTo(count.gameObject,new Vector3(1,1,1),0.4f);
 		yield return new WaitForSeconds(0.2f);
@@ -490,7 +490,7 @@ public class GameManager : MonoBehaviour {
 		iTween.FadeTo(count.gameObject,0,0.3f);
 		yield return new WaitForSeconds(0.4f);
 		count.spriteId = 6;
-		count.transform.localScale = new Vector3(0,0,0);
+		count.transform.localScale = Vector3.zero;
 		count.gameObject.SetActive(true);
 		iTween.ScaleTo(count.gameObject,new Vector3(1,1,1),0.4f);
 		yield return new WaitForSeconds(0.2f);
